@@ -24,13 +24,12 @@ namespace Cam
             int i;
             for(i = 0; i < Request.Form.Count; i++)
             {
-                // A 12-character value holds two pixels; the character at index 6 is dropped and
-                // the rest is split into two tokens.
+                // A 12-character value holds two pixels and is split into two tokens.
                 if(Request.Params[i].ToString().Length == 12)
                 {
                     sb.Append(Request.Params[i].ToString().Substring(0,6));
                     sb.Append(",");
-                    sb.Append(Request.Params[i].ToString().Substring(7));
+                    sb.Append(Request.Params[i].ToString().Substring(6));
                 }
                 else
                 {
@@ -48,9 +47,9 @@ namespace Cam
 
             // 取り出したパラメータをBitmapのピクセルに書き込む
             int t = 0;
-            // Rows run bottom-up from 290, but the bitmap is only 276 tall, so SetPixel throws for
-            // y from 276 to 290 and the empty catch swallows it.
-            for(int y = height; y >= 0; y--)
+            // Rows run bottom-up from 289, but the bitmap is only 276 tall, so SetPixel throws for
+            // y from 276 to 289 and the empty catch swallows it: the first 14 rows are cropped.
+            for(int y = height - 1; y >= 0; y--)
             {
                 for(int x = 0; x < width; x++)
                 {
@@ -83,7 +82,7 @@ namespace Cam
             bmp.Save(path + "/" + FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
 
             // 生成したBitmapファイルのパスをイメージに張り付ける
-            Image1.ImageUrl = path + "/" + FileName;
+            Image1.ImageUrl = "images/" + FileName;
 
             // デバッグのためにサイズを確認
             Response.Write(width.ToString() + " " + height.ToString());
