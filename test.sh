@@ -21,9 +21,9 @@ src=$(grep -o 'src="[^"]*"' "$work/answer" | cut -d'"' -f2)
 curl -sf "${page%/*}/$src" | djpeg > "$work/ppm"
 
 near() { # x y r g b: that pixel of the picture is within 48 of that colour in each channel
-    local got=($(od -An -tu1 -j $((15 + ($2 * 390 + $1) * 3)) -N3 "$work/ppm")) i
+    local got=($(od -An -tu1 -j $((15 + ($2 * 390 + $1) * 3)) -N3 "$work/ppm")) want=(${@:3}) i
     [ ${#got[@]} = 3 ] || return 1
-    for i in 0 1 2; do local want=(${@:3}); [ $((${got[i]} - ${want[i]})) -le 48 ] && [ $((${want[i]} - ${got[i]})) -le 48 ] || return 1; done
+    for i in 0 1 2; do [ $((${got[i]} - ${want[i]})) -le 48 ] && [ $((${want[i]} - ${got[i]})) -le 48 ] || return 1; done
 }
 check "answer begins with 390 290" grep -q '^390 290' "$work/answer"
 check "img src is the picture's URL beside the page" grep -qx 'images/[-0-9a-f]*\.jpg' <<< "$src"
