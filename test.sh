@@ -32,5 +32,10 @@ check "white and blue bands in place" eval 'near 195 230 255 255 255 && near 195
 check "last posted row on top, 15th at the bottom" eval 'near 195 0 0 0 255 && near 195 275 0 0 0'
 check "12-character fields give two pixels of their colour" near 195 160 255 0 0
 check "tokens that are not hex come out black" near 195 100 0 0 0
+
+# A query string on the post is not read in place of the form fields.
+src=$(curl -s --data-binary @"$work/body" "$page?view=1" | grep -o 'src="[^"]*"' | cut -d'"' -f2)
+curl -sf "${page%/*}/$src" | djpeg > "$work/ppm"
+check "a query string leaves the posted rows in place" eval 'near 195 0 0 0 255 && near 195 275 0 0 0'
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]

@@ -25,15 +25,15 @@ namespace Cam
             for(i = 0; i < Request.Form.Count; i++)
             {
                 // A 12-character value holds two pixels and is split into two tokens.
-                if(Request.Params[i].ToString().Length == 12)
+                if(Request.Form[i].ToString().Length == 12)
                 {
-                    sb.Append(Request.Params[i].ToString().Substring(0,6));
+                    sb.Append(Request.Form[i].ToString().Substring(0,6));
                     sb.Append(",");
-                    sb.Append(Request.Params[i].ToString().Substring(6));
+                    sb.Append(Request.Form[i].ToString().Substring(6));
                 }
                 else
                 {
-                    sb.Append(Request.Params[i].ToString());
+                    sb.Append(Request.Form[i].ToString());
                 }
                 // Every value ends with a comma, which keeps token boundaries between posted
                 // fields.
@@ -80,6 +80,7 @@ namespace Cam
             string FileName = Guid.NewGuid().ToString() + ".jpg";
             // A new GUID name keeps concurrent requests from overwriting each other's files.
             bmp.Save(path + "/" + FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+            bmp.Dispose();
 
             // 生成したBitmapファイルのパスをイメージに張り付ける
             Image1.ImageUrl = "images/" + FileName;
