@@ -25,15 +25,15 @@ namespace Cam
             for(i = 0; i < Request.Form.Count; i++)
             {
                 // A 12-character value holds two pixels and is split into two tokens.
-                if(Request.Form[i].ToString().Length == 12)
+                if(Request.Form[i].Length == 12)
                 {
-                    sb.Append(Request.Form[i].ToString().Substring(0,6));
+                    sb.Append(Request.Form[i].Substring(0,6));
                     sb.Append(",");
-                    sb.Append(Request.Form[i].ToString().Substring(6));
+                    sb.Append(Request.Form[i].Substring(6));
                 }
                 else
                 {
-                    sb.Append(Request.Form[i].ToString());
+                    sb.Append(Request.Form[i]);
                 }
                 // Every value ends with a comma, which keeps token boundaries between posted
                 // fields.
